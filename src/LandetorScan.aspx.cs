@@ -13,9 +13,7 @@ using System.Xml;
 using System.Collections.Specialized;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Utilities;
-using Microsoft.SharePoint.Workflow;
 using Microsoft.SharePoint.WebControls;
-using Microsoft.SharePoint.WebPartPages;
 
 using System.Drawing.Imaging;
 using Microsoft.Win32;
