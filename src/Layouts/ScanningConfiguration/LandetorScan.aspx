@@ -2,6 +2,7 @@
 <!DOCTYPE html>
 <html>
 <head runat="server">
+    <meta charset="utf-8" />
     <title>Landetor Scan</title>
     <link rel="stylesheet" href="/_layouts/ScanningConfiguration/Landetor.css" />
     <script type="text/javascript" src="/_layouts/ScanningConfiguration/Landetor.js"></script>
@@ -83,7 +84,7 @@
             <asp:TableCell ColumnSpan="3">
                 <asp:Panel ID="uxNameFormatingPanel" runat="server">
                     <b><asp:Label ID="uxDINSettingLabel" runat="server" /></b>
-                    <asp:Table ID="uxFormatTable" runat="server" />
+                    <asp:Table ID="uxFormatTable" runat="server" EnableViewState="false" />
                     <asp:Label ID="uxDateFormatLabel" runat="server" />
                     <asp:Table ID="uxDayFormatTable" runat="server">
                         <asp:TableRow>

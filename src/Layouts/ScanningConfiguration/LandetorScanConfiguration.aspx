@@ -2,6 +2,7 @@
 <!DOCTYPE html>
 <html>
 <head runat="server">
+    <meta charset="utf-8" />
     <title>Landetor Scan Settings</title>
     <link rel="stylesheet" href="/_layouts/ScanningConfiguration/Landetor.css" />
     <script type="text/javascript" src="/_layouts/ScanningConfiguration/Landetor.js"></script>
@@ -92,7 +93,7 @@
             </asp:Table>
             <asp:Panel ID="uxNameFormatingPanel" runat="server">
                 <b>Naming pattern</b>
-                <asp:Table ID="uxFormatTable" runat="server" />
+                <asp:Table ID="uxFormatTable" runat="server" EnableViewState="false" />
                 <asp:Table ID="uxDayFormatTable" runat="server">
                     <asp:TableRow>
                         <asp:TableCell>Year</asp:TableCell>
