@@ -11,9 +11,10 @@ namespace ScanningConfiguration.Tests
         /// <summary>Posts a scanned document as the page's script does after a scan or an UPLOAD postback.</summary>
         private static WebPage Upload(WebPage page, string files, params string[] fields)
         {
+            // LandetorScan_save(): the current counter is the counter box, or the page's counter when the box is empty.
+            string counter = page.Value("uxCounterTextBox") == "" ? page.Value("uxCounterValue") : page.Value("uxCounterTextBox");
             string[] posted = { "uxFiles", files, "uxFileName", files.Split('|')[0], "uxData", Convert.ToBase64String(Document),
-                "uxCounterValue", page.Value("uxCounterTextBox") == "" ? page.Value("uxCounterValue") : page.Value("uxCounterTextBox"),
-                "uxCounterTextBox", page.Value("uxCounterTextBox") == "" ? page.Value("uxCounterValue") : page.Value("uxCounterTextBox") };
+                "uxCounterValue", counter, "uxCounterTextBox", counter };
             Array.Resize(ref posted, posted.Length + fields.Length);
             fields.CopyTo(posted, posted.Length - fields.Length);
             return page.Click("uxLandetorScan_Save", posted);
