@@ -56,7 +56,7 @@ namespace ScanningConfiguration.Tests
             Dictionary<string, object> result = Send("Runtime.evaluate", new Dictionary<string, object> { { "expression", script }, { "returnByValue", true } });
             if (result.ContainsKey("exceptionDetails"))
             {
-                throw new InvalidOperationException(json.Serialize(result["exceptionDetails"]));
+                throw new InvalidOperationException(json.Serialize(result["exceptionDetails"]) + " at " + Run("location.href + ' ' + document.title"));
             }
             return ((Dictionary<string, object>)result["result"]).TryGetValue("value", out object value) ? value : null;
         }

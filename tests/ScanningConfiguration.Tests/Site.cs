@@ -43,6 +43,9 @@ namespace ScanningConfiguration.Tests
             start.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(folder, "registry");
             start.EnvironmentVariables["SP_LIBRARY_ROOT"] = Path.Combine(folder, "libraries");
             start.EnvironmentVariables["START_NO_BUILD"] = "1";
+            // Mono compiles the pages under the temp folder; sites started side by side from one
+            // site folder would otherwise compile into the same place and race.
+            start.EnvironmentVariables["TMPDIR"] = folder;
             process = Process.Start(start);
             process.OutputDataReceived += delegate { };
             process.ErrorDataReceived += delegate { };
