@@ -24,6 +24,8 @@ http {
     listen 127.0.0.1:$PORT;
     root $PWD/site;
     location / {
+      # A subsite's pages are the site's own: /sub/_layouts/... serves /_layouts/..., and so on.
+      rewrite "^/.+?/(_layouts/.*|Shared Documents/Forms/.*)$" /\$1 break;
       include /etc/nginx/fastcgi_params;
       fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
       fastcgi_param PATH_INFO "";

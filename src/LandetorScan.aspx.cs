@@ -233,7 +233,7 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
                     if (!namingFormat[i].ToString().Contains("TEXT"))
                     {
                         FormatCell.Width = Unit.Pixel(85);
-                        FormatCell.Text = "<span style='padding-left:10px'>" + namingFormat[i].ToString() + "</span>";
+                        FormatCell.Text = "<span style='padding-left:10px'>" + HttpUtility.HtmlEncode(namingFormat[i].ToString()) + "</span>";
                         FormatCell.Attributes.Add("itemType", namingFormat[i].ToString());
                         switch (namingFormat[i].ToString())
                         {
@@ -260,7 +260,7 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
                             txtValue = textValue[1];
                         }
                         FormatCell.Width = Unit.Pixel(85);
-                        FormatCell.Text = "<INPUT type='text' style='width:70px! important' value='"+ txtValue+"' onchange='onTextElementChange()'/>";
+                        FormatCell.Text = "<INPUT type='text' style='width:70px! important' value='"+ HttpUtility.HtmlEncode(txtValue).Replace("'", "&#39;")+"' onchange='onTextElementChange()'/>";
                         FormatCell.Attributes.Add("itemType", "text");
                     }
                 }
@@ -585,10 +585,10 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
                 bool DayB = false;
                 SPList configColl = null;
                 
-                configColl = SPContext.Current.Site.OpenWeb().Lists[sConfigName];
+                configColl = SPContext.Current.Site.RootWeb.Lists[sConfigName];
                 try
                 {
-                    newConfigColl = SPContext.Current.Site.OpenWeb().Lists[GetDocumentLibrary() + " Scan Config"];
+                    newConfigColl = SPContext.Current.Site.RootWeb.Lists[GetDocumentLibrary() + " Scan Config"];
                 }
                 catch
                 {
@@ -808,6 +808,12 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
                 uxError.Text = GetResource("NAME_NOT_DEFINED");
                 uxFileName.Value = "";
             }
+            else if (uxAutoNamingChecked.Value != "" && uxNamingFormat.Value.Split(',').Contains("COUNTER") && !int.TryParse(uxCounterTextBox.Value, out int counterValue))
+            {
+                // updateCounter could not advance such a counter, and the next document would take the same name.
+                uxError.Text = GetResource("COUNTER_NOT_NUMBER");
+                uxFileName.Value = "";
+            }
             #endregion
             else
             {
@@ -927,7 +933,7 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
         {
             try
             {
-                SPList newConfigColl = SPContext.Current.Site.OpenWeb().Lists[GetDocumentLibrary() + " Scan Config"];
+                SPList newConfigColl = SPContext.Current.Site.RootWeb.Lists[GetDocumentLibrary() + " Scan Config"];
                 foreach (SPListItem ConfItem in newConfigColl.Items)
                 {
                     if (ConfItem.Title == "NAMINGCOUNTER")
@@ -1309,7 +1315,7 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
             string errorMessage = "";
             try
             {
-                SPWeb web = SPContext.Current.Site.OpenWeb();
+                SPWeb web = SPContext.Current.Site.RootWeb;
                 try
                 {
                     configList = web.Lists[sConfigName];
@@ -1340,7 +1346,7 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
                 {
                     try
                     {
-                        SPWeb web = SPContext.Current.Site.OpenWeb();
+                        SPWeb web = SPContext.Current.Site.RootWeb;
 
                         try
                         {
@@ -1447,6 +1453,9 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
         {
             if (string.IsNullOrEmpty(url))
                 return url;
+            // A browser drops blanks and reads '\' as '/': a leading "//" names another host.
+            if (new string(url.Where(c => c > ' ').ToArray()).Replace('\\', '/').StartsWith("//"))
+                return "";
             int colon = url.IndexOf(':');
             int end = url.IndexOfAny(new char[] { '/', '?', '#' });
             if (colon < 0 || (end >= 0 && end < colon))

@@ -284,7 +284,7 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
                 bool yearf = false;
                 bool dayf = false;
                 bool monthf = false;
-                SPList _list = SPContext.Current.Site.OpenWeb().Lists["Landetor Scan Config"];
+                SPList _list = SPContext.Current.Site.RootWeb.Lists["Landetor Scan Config"];
                 SPListItem li;
                 // One pass over the list updates each known setting in place and marks it found.
                 // Titles not matched here, such as SCANSELECT, are left untouched. If two items

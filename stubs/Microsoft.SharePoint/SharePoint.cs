@@ -1,7 +1,9 @@
 // Stand-in for the SharePoint object model, the host that this solution runs in and that can't
 // be had here. It holds only the members that src/ calls: one site, whose lists live in memory
-// for the life of the server process, shared by all requests. Files added to a document library
-// are written into a folder named after the library, under the folder that SP_LIBRARY_ROOT names.
+// for the life of the server process, shared by all requests. The site has a root web and, as
+// requested, subsites: an address /sub/_layouts/... is the web /sub, opened on first request.
+// Files added to a document library are written into a folder named after the web and the
+// library, under the folder that SP_LIBRARY_ROOT names.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -33,37 +35,57 @@ namespace Microsoft.SharePoint
 
         public SPWeb Web
         {
-            get { return site.RootWeb; }
+            get { return site.OpenWeb(); }
         }
     }
 
     public class SPSite
     {
-        private readonly SPWeb rootWeb = new SPWeb();
+        private readonly Dictionary<string, SPWeb> webs = new Dictionary<string, SPWeb>();
 
         public bool AllowUnsafeUpdates { get; set; }
 
         public SPWeb RootWeb
         {
-            get { return rootWeb; }
+            get { return Web(""); }
         }
 
+        /// <summary>The web of the requested address: its path before /_layouts/.</summary>
         public SPWeb OpenWeb()
         {
-            return rootWeb;
+            string path = HttpContext.Current.Request.RawUrl;
+            int layouts = path.IndexOf("/_layouts/", StringComparison.OrdinalIgnoreCase);
+            return Web(layouts > 0 ? path.Substring(0, layouts) : "");
+        }
+
+        private SPWeb Web(string path)
+        {
+            lock (webs)
+            {
+                SPWeb web;
+                if (!webs.TryGetValue(path, out web))
+                {
+                    web = new SPWeb(path);
+                    webs.Add(path, web);
+                }
+                return web;
+            }
         }
     }
 
     public class SPWeb
     {
-        /// <summary>The id of the document library that the root web starts with.</summary>
+        /// <summary>The id of the document library that each web starts with.</summary>
         public static readonly Guid SharedDocumentsId = new Guid("5d3a9c1e-2b47-4f60-9a8e-1c6b0f2d4e73");
 
-        private readonly SPListCollection lists = new SPListCollection();
+        private readonly string path;
+        private readonly SPListCollection lists;
 
-        public SPWeb()
+        internal SPWeb(string path)
         {
-            lists.Add(new SPList(SharedDocumentsId, "Shared Documents"));
+            this.path = path;
+            lists = new SPListCollection(path);
+            lists.Add(new SPList(SharedDocumentsId, "Shared Documents", path));
         }
 
         public bool AllowUnsafeUpdates { get; set; }
@@ -73,16 +95,22 @@ namespace Microsoft.SharePoint
             get { return lists; }
         }
 
-        /// <summary>The site's own address as requested: scheme, host and port.</summary>
+        /// <summary>The web's own address as requested: scheme, host, port and the web's path.</summary>
         public string Url
         {
-            get { return HttpContext.Current.Request.Url.GetLeftPart(UriPartial.Authority); }
+            get { return HttpContext.Current.Request.Url.GetLeftPart(UriPartial.Authority) + path; }
         }
     }
 
     public class SPListCollection
     {
         private readonly List<SPList> lists = new List<SPList>();
+        private readonly string webPath;
+
+        internal SPListCollection(string webPath)
+        {
+            this.webPath = webPath;
+        }
 
         public SPList this[string title]
         {
@@ -116,7 +144,7 @@ namespace Microsoft.SharePoint
             {
                 throw new ArgumentException("A list with the title '" + title + "' already exists.");
             }
-            SPList list = new SPList(Guid.NewGuid(), title);
+            SPList list = new SPList(Guid.NewGuid(), title, webPath);
             Add(list);
             return list.ID;
         }
@@ -134,10 +162,11 @@ namespace Microsoft.SharePoint
         private readonly SPView defaultView = new SPView();
         private readonly SPFolder rootFolder;
 
-        internal SPList(Guid id, string title)
+        internal SPList(Guid id, string title, string webPath)
         {
             ID = id;
             Title = title;
+            Folder = Path.Combine(webPath.TrimStart('/'), title);
             items = new SPListItemCollection(this);
             rootFolder = new SPFolder(this);
         }
@@ -145,6 +174,9 @@ namespace Microsoft.SharePoint
         public Guid ID { get; private set; }
 
         public string Title { get; private set; }
+
+        /// <summary>Where the library's files are kept, under SP_LIBRARY_ROOT.</summary>
+        internal string Folder { get; private set; }
 
         public bool OnQuickLaunch { get; set; }
 
@@ -300,7 +332,7 @@ namespace Microsoft.SharePoint
             {
                 throw new ArgumentException("The file name '" + urlOfFile + "' is not valid.");
             }
-            string folder = Path.Combine(Environment.GetEnvironmentVariable("SP_LIBRARY_ROOT") ?? "libraries", list.Title);
+            string folder = Path.Combine(Environment.GetEnvironmentVariable("SP_LIBRARY_ROOT") ?? "libraries", list.Folder);
             Directory.CreateDirectory(folder);
             string path = Path.Combine(folder, urlOfFile);
             if (!overwrite && File.Exists(path))

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Net;
 using Xunit;
 
 namespace ScanningConfiguration.Tests
@@ -57,15 +58,16 @@ namespace ScanningConfiguration.Tests
             using (Site site = new Site())
             {
                 WebPage.Get(site.ScanPageUrl()).Click("uxSavingSettingsButton", "uxFormat", "JPEG", "uxOverwrite", null,
-                    "uxColorModeDropDownList", "3", "uxNamingFormat", "DAY,TEXT=x", "uxCounterValue", "12",
+                    "uxColorModeDropDownList", "3", "uxNamingFormat", "DAY,TEXT=O'Neil & Co", "uxCounterValue", "12",
                     "uxDayFormatDropDownList", "3", "uxMonthFormatDropDownList", "2", "uxYearFormatDropDownList", "2", "uxNaming", "uxNameRadio");
 
                 WebPage page = WebPage.Get(site.ScanPageUrl());
                 Assert.Equal("JPEG", page.Value("uxFormat"));
                 Assert.False(page.IsChecked("uxOverwrite"));
                 Assert.Equal("3", page.Value("uxColorModeDropDownList"));
-                Assert.Equal("DAY,TEXT=x", page.Value("uxNamingFormat"));
+                Assert.Equal("DAY,TEXT=O'Neil & Co", page.Value("uxNamingFormat"));
                 Assert.Equal("DAY", page.ById("uxNameFormat0").GetAttributeValue("itemType", ""));
+                Assert.Equal("O'Neil & Co", WebUtility.HtmlDecode(page.ById("uxNameFormat1").SelectSingleNode("input").GetAttributeValue("value", "")));
                 Assert.Equal("12", page.Value("uxCounterTextBox"));
                 Assert.Equal("3", page.Value("uxDayFormatDropDownList"));
                 Assert.Equal("2", page.Value("uxMonthFormatDropDownList"));
@@ -95,23 +97,28 @@ namespace ScanningConfiguration.Tests
                     Assert.Equal("Upload completed", page.Text("tdStatus"));
                 }
                 Assert.Equal("3", page.Value("uxCounterTextBox"));
+                // A source that starts with "//" is another host's address, and is not gone back to.
+                string foreign = site.ScanPageUrl().Replace(Uri.EscapeDataString(site.Url), "%2F%2Felsewhere.example");
+                Assert.Equal("", Upload(WebPage.Get(foreign), "a", "uxNamingFormat", "TEXT=Scan").Value("uxUrl"));
             }
         }
 
         [Fact]
         public void DocumentsOfOneScanAreUploadedInTurn()
         {
+            // From a library of a subsite, whose settings lists are kept in the root web.
+            const string library = "sub/Shared Documents";
             using (Site site = new Site())
             {
-                WebPage page = Upload(WebPage.Get(site.ScanPageUrl()), "a|b", "uxNamingFormat", "TEXT=Scan,COUNTER");
+                WebPage page = Upload(WebPage.Get(site.ScanPageUrl(library).Replace("/_layouts/", "/sub/_layouts/")), "a|b", "uxNamingFormat", "TEXT=Scan,COUNTER");
 
                 Assert.Equal("UPLOAD", page.Value("uxAction"));
                 Assert.Equal("b", page.Value("uxFileName"));
                 page = Upload(page, page.Value("uxFiles"), "uxFileName", page.Value("uxFileName"));
                 Assert.Equal("REDIR", page.Value("uxAction"));
-                Assert.Equal(site.SourceUrl(), page.Value("uxUrl"));
-                Assert.True(File.Exists(site.LibraryFile("Scan 1.pdf")));
-                Assert.True(File.Exists(site.LibraryFile("Scan 2.pdf")));
+                Assert.Equal(site.SourceUrl(library), page.Value("uxUrl"));
+                Assert.True(File.Exists(site.LibraryFile("Scan 1.pdf", library)));
+                Assert.True(File.Exists(site.LibraryFile("Scan 2.pdf", library)));
             }
         }
 
@@ -137,6 +144,10 @@ namespace ScanningConfiguration.Tests
                 Assert.Equal("The document could not be saved: a file with that name already exists.",
                     Upload(page, "a", "uxNamingFormat", "TEXT=Same", "uxOverwrite", null).Text("uxError"));
                 Assert.Equal("The document name is not defined.", Upload(page, "a", "uxNamingFormat", "").Text("uxError"));
+                // A counter that is no number could not be advanced: no document is named by it.
+                Assert.Equal("The counter is not a whole number.",
+                    Upload(page, "a", "uxNamingFormat", "TEXT=Scan,COUNTER", "uxCounterValue", "x", "uxCounterTextBox", "x").Text("uxError"));
+                Assert.False(File.Exists(site.LibraryFile("Scan x.pdf")));
             }
         }
 

@@ -30,13 +30,14 @@ namespace ScanningConfiguration.Tests
         {
             using (Site site = new Site())
             {
-                WebPage saved = WebPage.Get(site.SettingsPageUrl).Click("uxSavingButton",
+                // Saved from a subsite: the settings are the site's, kept in its root web.
+                WebPage saved = WebPage.Get(site.SettingsPageUrl.Replace("/_layouts/", "/sub/_layouts/")).Click("uxSavingButton",
                     "comboSelectLang", "Arabic", "uxFormatDropDown", "TIFF", "uxPageColor", "3",
                     "uxFormatName", "YEAR,TEXT=-,COUNTER", "uxYearFormatDropDownList", "2", "uxCounterTextBox", "41",
                     "uxAutoResTextBox", "300", "uxOverWriteCheckBoxChecked", "", "uxMultiPageCheckBoxChecked", "checked");
 
                 Assert.Equal(HttpStatusCode.Found, saved.Status);
-                Assert.Equal(site.Url + "/_layouts/settings.aspx", saved.Location);
+                Assert.Equal(site.Url + "/sub/_layouts/settings.aspx", saved.Location);
                 WebPage page = WebPage.Get(site.SettingsPageUrl);
                 Assert.Equal("Arabic", page.Value("comboSelectLang"));
                 Assert.Equal("TIFF", page.Value("uxFormatDropDown"));
