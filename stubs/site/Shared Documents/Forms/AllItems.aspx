@@ -13,6 +13,6 @@
         <li><%= HttpUtility.HtmlEncode(System.IO.Path.GetFileName(file)) %></li>
     <% } %>
     </ul>
-    <p><a href="<%= web %>/_layouts/ScanningConfiguration/LandetorScan.aspx?List=%7B5d3a9c1e-2b47-4f60-9a8e-1c6b0f2d4e73%7D&amp;source=<%= HttpUtility.UrlEncode(Request.Url.GetLeftPart(UriPartial.Authority) + web + "/Shared Documents/Forms/AllItems.aspx") %>">Scan</a></p>
+    <p><a href="<%= HttpUtility.HtmlAttributeEncode(web) %>/_layouts/ScanningConfiguration/LandetorScan.aspx?List=%7B5d3a9c1e-2b47-4f60-9a8e-1c6b0f2d4e73%7D&amp;source=<%= HttpUtility.UrlEncode(Request.Url.GetLeftPart(UriPartial.Authority) + web + "/Shared Documents/Forms/AllItems.aspx") %>">Scan</a></p>
 </body>
 </html>
