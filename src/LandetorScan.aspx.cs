@@ -819,33 +819,33 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
             {
                 string sFileName = "";
                 uxError.Text = "";
-                string Name = "";
+                string extension = "";
                 string format = uxFormat.SelectedValue;
                 if (format != null)
                 {
                     if (format == "TIFF")
                     {
-                        Name = ".tif";
+                        extension = ".tif";
                     }
                     else if (format == "PDF")
                     {
-                        Name = ".pdf";
+                        extension = ".pdf";
                     }
                     else if (format == "BMP")
                     {
-                        Name = ".bmp";
+                        extension = ".bmp";
                     }
                     else if (format == "JPEG")
                     {
-                        Name = ".jpg";
+                        extension = ".jpg";
                     }
                     else if (format == "GIF")
                     {
-                        Name = ".gif";
+                        extension = ".gif";
                     }
                     else if (format == "PNG")
                     {
-                        Name = ".png";
+                        extension = ".png";
                     }
                 }
             
@@ -854,11 +854,11 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
                 {
                     if (uxAutoNamingChecked.Value != "")
                     {
-                        sFileName = namingDocuments() + Name;
+                        sFileName = namingDocuments() + extension;
                     }
                     else
                     { 
-                        sFileName = uxNameTextBox.Value + Name;
+                        sFileName = uxNameTextBox.Value + extension;
                     }
                     if (SaveFile(sFileName) != "")
                     {
@@ -892,11 +892,11 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
                     string res = "";
                     if (uxAutoNamingChecked.Value != "")
                     {
-                        res = SaveFile(namingDocuments() + Name);
+                        res = SaveFile(namingDocuments() + extension);
                     }
                     else
                     { 
-                        res = SaveFile(uxNameTextBox.Value + Name);
+                        res = SaveFile(uxNameTextBox.Value + extension);
                     }
                     uxData.Value = "";
                     if (res != "")
