@@ -1004,9 +1004,9 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
         }
         private string yearFormat()
         {
-           string sDropDDownValue = uxYearFormatDropDownList.SelectedValue;
+           string sDropDownValue = uxYearFormatDropDownList.SelectedValue;
            string sYear = "";
-           switch (sDropDDownValue)
+           switch (sDropDownValue)
            {
                 case "":
                     sYear = System.DateTime.Now.ToString("yyyy");
@@ -1022,9 +1022,9 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
         }
         private string monthFormat()
         {
-            string sDropDDownValue = uxMonthFormatDropDownList.SelectedValue;
+            string sDropDownValue = uxMonthFormatDropDownList.SelectedValue;
             string sMonth = "";
-            switch (sDropDDownValue)
+            switch (sDropDownValue)
             {
                 case "":
                     sMonth = System.DateTime.Now.ToString("MMMM");
@@ -1047,9 +1047,9 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
         }
         private string DayFormat()
         {
-            string sDropDDownValue = uxDayFormatDropDownList.SelectedValue;
+            string sDropDownValue = uxDayFormatDropDownList.SelectedValue;
             string sDay = "";
-            switch (sDropDDownValue)
+            switch (sDropDownValue)
             { 
                 case "":
                     sDay = System.DateTime.Now.ToString("dddd");
