@@ -208,13 +208,10 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
         }
         private void fillNamingFormats(string format)
         {
-            System.Collections.ArrayList namingFormat = null;
-            namingFormat = new System.Collections.ArrayList();
-            string HFormat = format;
-            string[] splitedformat = HFormat.Split(',');
-            int splitedlength = splitedformat.Length;
+            ArrayList namingFormat = new ArrayList();
+            string[] splitedformat = format.Split(',');
 
-            for (int i = 0; i <= splitedlength - 1; i++)
+            for (int i = 0; i <= splitedformat.Length - 1; i++)
             {
                 if (splitedformat[i].Trim() != "")
                 { 
@@ -227,7 +224,7 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
             for (int i = 0; i < 6; i++)
             {
                 TableCell FormatCell = new TableCell();
-                FormatCell.ID = "uxNameFormat" + i.ToString();
+                FormatCell.ID = "uxNameFormat" + i;
                 if (i < namingFormat.Count)
                 { 
                     if (!namingFormat[i].ToString().Contains("TEXT"))
@@ -954,13 +951,10 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
         private string namingDocuments()
         {
             string autonaming = "";
-            string HFormat = uxNamingFormat.Value;
-            System.Collections.ArrayList namingFormat = null;
-            namingFormat = new System.Collections.ArrayList();
-            string[] splitedformat = HFormat.Split(',');
-            int splitedlength = splitedformat.Length;
+            ArrayList namingFormat = new ArrayList();
+            string[] splitedformat = uxNamingFormat.Value.Split(',');
 
-            for (int i = 0; i <= splitedlength - 1; i++)
+            for (int i = 0; i <= splitedformat.Length - 1; i++)
             {
                 if (splitedformat[i].Trim() != "")
                 { 
@@ -1260,14 +1254,14 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
         {
             string LibUrl;
             string DocLib;
-            LibUrl = this.Page.Request.QueryString["source"].ToString();
+            LibUrl = this.Page.Request.QueryString["source"];
             int IndexOfForms;
             IndexOfForms = LibUrl.IndexOf("Forms");
             DocLib = LibUrl.Substring(0, IndexOfForms - 1);
 
             string[] LibPath = DocLib.Split('/');
             int LibLevel = LibPath.Length;
-            DocLib = LibPath[LibLevel - 1].ToString();
+            DocLib = LibPath[LibLevel - 1];
             return DocLib;
         }
         private bool FillResources()
@@ -1280,9 +1274,8 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
                  path = this.Page.Server.MapPath("/_layouts/Landetor_scan/");
 
             }
-            catch ( Exception ex)
+            catch
             {
-                string s=ex.Message;
             }
 
             // Access settings
@@ -1433,12 +1426,11 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
                 SPWeb thisweb = SPContext.Current.Web;
                 thisweb.AllowUnsafeUpdates = true;
 
-                string Url = this.Page.Request.QueryString["source"];
                 string DocLib = this.Page.Request.QueryString["List"];
                 DocLib = DocLib.Remove(0, 1);
                 DocLib = DocLib.Remove(DocLib.Length - 1, 1);
                 Guid newguid = new Guid(DocLib);
-                SPFile newfile = SPContext.Current.Web.Lists[newguid].RootFolder.Files.Add(sFileName, Convert.FromBase64String(uxData.Value), uxOverwrite.Checked);
+                SPContext.Current.Web.Lists[newguid].RootFolder.Files.Add(sFileName, Convert.FromBase64String(uxData.Value), uxOverwrite.Checked);
 
                 thisweb.AllowUnsafeUpdates = false;
             }
