@@ -14,8 +14,8 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
 {
     public partial class LandetorScanConfiguration : LayoutsPageBase
     {
-        private SPControlMode uxControlMode;
-        private SPList uxList = null;
+        private SPControlMode controlMode;
+        private SPList configList = null;
         
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -147,76 +147,76 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
         
         private void CreatePageControls()
         {
-            Hashtable _arrSetting = new Hashtable();
+            Hashtable settings = new Hashtable();
             SPWeb _web = SPContext.Current.Site.RootWeb;
             // Indexing a list collection by a missing title throws, so any failure here is taken
             // to mean the list does not exist yet and creates it. Any other lookup error also
             // leads to a create attempt.
-            try { uxList = _web.Lists["Landetor Scan Config"]; }
-            catch { uxList = CreateList(); }
+            try { configList = _web.Lists["Landetor Scan Config"]; }
+            catch { configList = CreateList(); }
 
-            foreach (SPListItem elem in uxList.Items)
+            foreach (SPListItem elem in configList.Items)
             {
-                string li = "";
+                string value = "";
                 if (elem["Value"] != null)
-                { li = elem["Value"].ToString(); }
+                { value = elem["Value"].ToString(); }
 
                 // Hashtable.Add throws on a duplicate key, so two items with the same title make
                 // the page fail to load. An item with a null Value is stored as an empty string.
-                _arrSetting.Add(elem.Title, li);
+                settings.Add(elem.Title, value);
             }
-            string fo = "";
-            if (_arrSetting.Contains("NAMINGFORMAT"))
+            string namingFormat = "";
+            if (settings.Contains("NAMINGFORMAT"))
             {
-                fo = _arrSetting["NAMINGFORMAT"].ToString();
+                namingFormat = settings["NAMINGFORMAT"].ToString();
             }
 
-            uxFormatName.Value = fo;
-            fillNamingFormats(fo);
+            uxFormatName.Value = namingFormat;
+            fillNamingFormats(namingFormat);
 
-            if (_arrSetting.Contains("NAMINGCOUNTER"))
+            if (settings.Contains("NAMINGCOUNTER"))
             {
-                uxCounterTextBox.Value = _arrSetting["NAMINGCOUNTER"].ToString();
+                uxCounterTextBox.Value = settings["NAMINGCOUNTER"].ToString();
             }
             
-            if (_arrSetting.Contains("YEARFORMAT"))
+            if (settings.Contains("YEARFORMAT"))
             {
-                uxYearFormatDropDownList.SelectedValue = _arrSetting["YEARFORMAT"].ToString();
+                uxYearFormatDropDownList.SelectedValue = settings["YEARFORMAT"].ToString();
             }
-            if (_arrSetting.Contains("MONTHFORMAT"))
+            if (settings.Contains("MONTHFORMAT"))
             {
-                uxMonthFormatDropDownList.SelectedValue = _arrSetting["MONTHFORMAT"].ToString();
+                uxMonthFormatDropDownList.SelectedValue = settings["MONTHFORMAT"].ToString();
             }
-            if (_arrSetting.Contains("DAYFORMAT"))
+            if (settings.Contains("DAYFORMAT"))
             {
-                uxDayFormatDropDownList.SelectedValue = _arrSetting["DAYFORMAT"].ToString();
+                uxDayFormatDropDownList.SelectedValue = settings["DAYFORMAT"].ToString();
             }
             
-            if (_arrSetting.Contains("SETTING_LANG"))
+            if (settings.Contains("SETTING_LANG"))
             {
                 // Only the exact text "Arabic" selects index 1. Any other stored value selects
                 // index 0.
-                if (_arrSetting["SETTING_LANG"].ToString() == "Arabic")
+                if (settings["SETTING_LANG"].ToString() == "Arabic")
                 comboSelectLang.SelectedIndex = 1;
                 else
                 comboSelectLang.SelectedIndex = 0;
             }
 
-            if (_arrSetting.Contains("AUTONAMING"))
+            if (settings.Contains("AUTONAMING"))
             {
-                uxAutoNamingCheckBox.Checked = (_arrSetting["AUTONAMING"].ToString().ToUpper() == "TRUE");
+                uxAutoNamingCheckBox.Checked = (settings["AUTONAMING"].ToString().ToUpper() == "TRUE");
                 if (uxAutoNamingCheckBox.Checked)
                 {
                     uxAutoNamingChecked.Value = "checked";
                 }
             }
             
-            if (_arrSetting.Contains("FORMAT"))
+            if (settings.Contains("FORMAT"))
             {
                 // Setting SelectedValue to a value that is not in the drop-down throws, so stored
                 // values must match the list items defined in the markup. PDF is the default when
                 // no FORMAT item exists.
-                uxFormatDropDown.SelectedValue = _arrSetting["FORMAT"].ToString();
+                uxFormatDropDown.SelectedValue = settings["FORMAT"].ToString();
             }
             else
             {
@@ -224,40 +224,40 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
             }
 
             
-            if (_arrSetting.Contains("MULTIPAGE"))
+            if (settings.Contains("MULTIPAGE"))
             {
-                uxMultiPageCheckBox.Checked = (_arrSetting["MULTIPAGE"].ToString().ToUpper() == "TRUE");
+                uxMultiPageCheckBox.Checked = (settings["MULTIPAGE"].ToString().ToUpper() == "TRUE");
                 if (uxMultiPageCheckBox.Checked)
                 {
                     uxMultiPageCheckBoxChecked.Value= "checked";
                 }
             }
             
-            if (_arrSetting.Contains("OVERWRITE"))
+            if (settings.Contains("OVERWRITE"))
             {
-                uxOverWriteCheckBox.Checked = (_arrSetting["OVERWRITE"].ToString().ToUpper() == "TRUE");
+                uxOverWriteCheckBox.Checked = (settings["OVERWRITE"].ToString().ToUpper() == "TRUE");
                 if (uxOverWriteCheckBox.Checked)
                 { 
                 uxOverWriteCheckBoxChecked.Value = "checked";
                 }
             }
             
-            if (_arrSetting.Contains("PAGECOLOR"))
+            if (settings.Contains("PAGECOLOR"))
             {
-                uxPageColor.SelectedValue = _arrSetting["PAGECOLOR"].ToString();
+                uxPageColor.SelectedValue = settings["PAGECOLOR"].ToString();
             }
-            if (_arrSetting.Contains("RESOLUTION"))
+            if (settings.Contains("RESOLUTION"))
             {
-                uxAutoResTextBox.Value = _arrSetting["RESOLUTION"].ToString();
+                uxAutoResTextBox.Value = settings["RESOLUTION"].ToString();
             }
             else
             {
                 uxAutoResTextBox.Value = "";
             }
             
-            if (_arrSetting.Contains("SHOWSCANPAGE"))
+            if (settings.Contains("SHOWSCANPAGE"))
             {
-                uxShowScanPage.Checked = (_arrSetting["SHOWSCANPAGE"].ToString().ToUpper() == "TRUE");
+                uxShowScanPage.Checked = (settings["SHOWSCANPAGE"].ToString().ToUpper() == "TRUE");
                 if (uxShowScanPage.Checked)
                 { 
                 uxShowScanPageChecked.Value = "checked";
@@ -549,10 +549,10 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
                 // redirect and shows its message on this page instead.
                 Page.Response.Redirect(GetOperationsURL(), true);
             }
-            catch (Exception a)
+            catch (Exception ex)
             {
                 Label _errMsg = new Label();
-                _errMsg.Text = a.Message;
+                _errMsg.Text = ex.Message;
                 _errMsg.CssClass = "ms-formvalidation";
                 this.Controls.Add(_errMsg);
             }
@@ -660,25 +660,24 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
 
         public string ControlMode
         {
-            get { return uxControlMode.ToString(); }
+            get { return controlMode.ToString(); }
             // Only "EDIT", "NEW" and "Display" are recognised, and matching is case-sensitive. Any
             // other value, including null, leaves the mode unchanged.
             set
             {
-                string controlMode = value;
-                if (controlMode != null)
+                if (value != null)
                 {
-                    if (controlMode == "EDIT")
+                    if (value == "EDIT")
                     {
-                        uxControlMode = SPControlMode.Edit;
+                        controlMode = SPControlMode.Edit;
                     }
-                    else if (controlMode == "NEW")
+                    else if (value == "NEW")
                     {
-                        uxControlMode = SPControlMode.New;
+                        controlMode = SPControlMode.New;
                     }
-                    else if (controlMode == "Display")
+                    else if (value == "Display")
                     {
-                        uxControlMode = SPControlMode.Display;
+                        controlMode = SPControlMode.Display;
                     }
                 }
             }
