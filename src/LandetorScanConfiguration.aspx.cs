@@ -63,14 +63,10 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
         /// </summary>
         private void fillNamingFormats(String format){
         
-        ArrayList items = null;
-        items = new ArrayList();
-        String allFormats = format;
-        String[] result;
-        result = allFormats.Split(',');
+        ArrayList items = new ArrayList();
+        String[] result = format.Split(',');
 
-        int x;
-        for (x = 0; x <= result.Length - 1; x++)
+        for (int x = 0; x <= result.Length - 1; x++)
         {
             if (result[x].Trim() != "")
             {
@@ -365,7 +361,7 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
                     }
                     else if (item.Title == "SETTING_LANG")
                     {
-                        item["Value"] = comboSelectLang.SelectedValue.ToString();
+                        item["Value"] = comboSelectLang.SelectedValue;
                         item.Update();
                         fSetting_Lang = true;
                     }
@@ -577,9 +573,8 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
 
             SPListCollection _Lists = rootWeb.Lists;
 
-            SPList myList = null;
             Guid _id = _Lists.Add("Landetor Scan Config", "Landetor Scanner Plug-in Settings", SPListTemplateType.GenericList);
-            myList = rootWeb.Lists[_id];
+            SPList myList = rootWeb.Lists[_id];
             myList.OnQuickLaunch = false;
             myList.Update();
 
