@@ -580,9 +580,7 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
                 bool YearB = false;
                 bool MonthB = false;
                 bool DayB = false;
-                SPList configColl = null;
-                
-                configColl = SPContext.Current.Site.RootWeb.Lists[sConfigName];
+                SPList configColl = SPContext.Current.Site.RootWeb.Lists[sConfigName];
                 try
                 {
                     newConfigColl = SPContext.Current.Site.RootWeb.Lists[GetDocumentLibrary() + " Scan Config"];
@@ -1080,11 +1078,10 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
             SPWeb web = Site.RootWeb;
             web.AllowUnsafeUpdates = true;
             SPListCollection Collection = web.Lists;
-            SPList configColl = null;
 
             Guid configCollId = Collection.Add(sConfigName, "Landetor Scanner Plug-in Settings", SPListTemplateType.GenericList);
 
-            configColl = web.Lists[configCollId];
+            SPList configColl = web.Lists[configCollId];
             configColl.OnQuickLaunch = false;
             configColl.Update();
 
@@ -1141,11 +1138,10 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
             SPWeb web = Site.RootWeb;
             web.AllowUnsafeUpdates = true;
             SPListCollection Collection = web.Lists;
-            SPList configColl = null;
             string dLibName = GetDocumentLibrary();
             Guid configCollId = Collection.Add(dLibName + " Scan Config", "Landetor Scanner Plug-in Settings", SPListTemplateType.GenericList);
 
-            configColl = web.Lists[configCollId];
+            SPList configColl = web.Lists[configCollId];
             configColl.OnQuickLaunch = false;
             configColl.Update();
 
@@ -1210,11 +1206,10 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
             SPWeb web = Site.RootWeb;
             web.AllowUnsafeUpdates = true;
             SPListCollection Collection = web.Lists;
-            SPList configColl = null;
             string dLibName = GetDocumentLibrary();
             Guid configCollId = Collection.Add(dLibName + " Scan Config", "Landetor Scanner Plug-in Settings", SPListTemplateType.GenericList);
 
-            configColl = web.Lists[configCollId];
+            SPList configColl = web.Lists[configCollId];
             configColl.OnQuickLaunch = false;
             configColl.Update();
 
