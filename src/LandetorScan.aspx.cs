@@ -52,11 +52,11 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
                         uxYearFormatLabel.Text = GetResource("Year_Format");
                         uxMonthFormatLabel.Text = GetResource("Month_Format");
                         uxDayFormatLabel.Text = GetResource("Day_Format");
-                        string cCValue = SettingsValue("NAMINGCOUNTER");
-                        if (cCValue != "")
+                        string sCounterValue = SettingsValue("NAMINGCOUNTER");
+                        if (sCounterValue != "")
                         {
-                            uxCounterTextBox.Value = cCValue;
-                            uxCounterValue.Value = cCValue;
+                            uxCounterTextBox.Value = sCounterValue;
+                            uxCounterValue.Value = sCounterValue;
                         }
                         else
                         { uxCounterValue.Value = "1"; }
@@ -803,7 +803,7 @@ namespace ScanningConfiguration.Layouts.ScanningConfiguration
                 uxError.Text = GetResource("NAME_NOT_DEFINED");
                 uxFileName.Value = "";
             }
-            else if (uxAutoNamingChecked.Value != "" && uxNamingFormat.Value.Split(',').Contains("COUNTER") && !int.TryParse(uxCounterTextBox.Value, out int counterValue))
+            else if (uxAutoNamingChecked.Value != "" && uxNamingFormat.Value.Split(',').Contains("COUNTER") && !int.TryParse(uxCounterTextBox.Value, out _))
             {
                 // updateCounter could not advance such a counter, and the next document would take the same name.
                 uxError.Text = GetResource("COUNTER_NOT_NUMBER");
